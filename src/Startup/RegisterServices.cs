@@ -104,7 +104,7 @@ public static class RegisterServices
             );
         }).AddApiExplorer(setup =>
         {
-            // Groups documents as "v" plus major version, e.g. version 1.0 gives "v1", and
+            // Groups documents as "v" plus major and minor version, e.g. version 1.0 gives "v1.0", and
             // replaces the version parameter in routes.
             setup.GroupNameFormat = "'v'VV";
             setup.SubstituteApiVersionInUrl = true;
