@@ -105,6 +105,9 @@ public sealed class ApiTests(ApiFactory factory) : IClassFixture<ApiFactory>
         Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         Assert.DoesNotContain("boom", await response.Content.ReadAsStringAsync());
         Assert.Single(factory.Output.ToString().Split('\n'), line => line.Contains(" ERR] ") && line.Contains("/api/throw"));
+
+        using WebApplicationFactory<Program> keyless = factory.WithWebHostBuilder(builder => builder.UseSetting("Jwt:Key", ""));
+        Assert.Equal("application/problem+json", (await keyless.CreateClient().GetAsync("/api/healthz")).Content.Headers.ContentType!.MediaType);
     }
 
     [Fact]

@@ -37,6 +37,11 @@ public static class SetupMiddlewarePipeline
             logger.LogWarning("Middleware : HTTPS redirection is not set in configuration");
         }
 
+        logger.LogInformation("Middleware : Use global exception handling");
+        // The empty callback makes the framework rely on the IExceptionHandler services registered
+        // earlier.
+        app.UseExceptionHandler(options => { });
+
         logger.LogInformation("Middleware : Enable Authentication and Authorization");
         // Authentication must come before authorization so the user is known when policies are
         // checked.
@@ -45,11 +50,6 @@ public static class SetupMiddlewarePipeline
 
         logger.LogInformation("Middleware : Map Carter API endpoints");
         app.MapCarter();
-
-        logger.LogInformation("Middleware : Use global exception handling");
-        // The empty callback makes the framework rely on the IExceptionHandler services registered
-        // earlier.
-        app.UseExceptionHandler(options => { });
 
         logger.LogInformation("Middleware : Use other middlewares");
         // Registered as scoped in the container, which lets UseMiddleware resolve it per request.
